@@ -1,0 +1,12 @@
+using Sirenix.OdinInspector;
+
+namespace ElleLia.VF.Items.Data
+{
+	public abstract class ItemGroupDefinitionSO : SerializedScriptableObject
+	{
+		/// <summary>
+		/// Derived from the asset name with special characters and "Definition" removed.
+		/// </summary>
+		public string Name => ((string)name).RemoveSpecialCharacters().Replace("Definition", string.Empty);
+	}
+}
