@@ -44,8 +44,8 @@ namespace ElleLia.VF.Items.Data
         EffectWithParameters[] _effects;
         
         /// <summary>
-        /// Effects are copied and scaled once at creation, so handlers attached to the modifier
-        /// event afterwards have no effect on this item.
+        /// Effects are copied and scaled at creation and again at each use, so handlers attached
+        /// to the modifier event later scale the next use.
         /// </summary>
         public BufferItem(UlongID p_id, Guid p_guid, BufferData p_data) : base(p_id, p_guid, p_data)
         {
@@ -68,6 +68,7 @@ namespace ElleLia.VF.Items.Data
                 return true;
 
             var effectManager = ((IContainer<IContainerElement<ISceneContainer>>)p_user.Scene).GetElement<IEffectsSceneManager>(false);
+            CreateEffects();
             
             foreach (EffectWithParameters buffEffect in _effects)
             {

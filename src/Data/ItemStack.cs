@@ -121,11 +121,7 @@ namespace ElleLia.VF.Items.Data
 			
 			// Controllers are created before the amount is set, so the first Amount assignment
 			// already notifies every add-on, with 0 minus the starting amount.
-			foreach (IItemAddonInspector addonInspector in Item.Addons)
-			{
-				IItemStackAddonController controller = addonInspector.CreateController(p_sceneContainer, this);
-				_addons[controller.GetType()] = controller;
-			}
+			CreateAddonControllers(p_sceneContainer);
 			
 			Amount = p_amount;
 		}
@@ -158,6 +154,15 @@ namespace ElleLia.VF.Items.Data
 		#endregion
 
 		#region Methods
+
+		void CreateAddonControllers(ISceneContainer p_sceneContainer)
+		{
+			foreach (IItemAddonInspector addonInspector in Item.Addons)
+			{
+				IItemStackAddonController controller = addonInspector.CreateController(p_sceneContainer, this);
+				_addons[controller.GetType()] = controller;
+			}
+		}
 
 		/// <summary>
 		/// Assigning through State makes the old current state the new previous one, so two calls
@@ -279,8 +284,8 @@ namespace ElleLia.VF.Items.Data
 		public static void CreateAndLoad(ILoadRegisterController p_register, ISceneContainer p_container,
 			ItemsDatabaseSO p_database, System.Action<ItemStack> p_fullLoadedCallback)
 		{
-			// The private constructor leaves Item null and creates no add-on controllers, so
-			// add-on registers can only be applied once controllers exist.
+			// The private constructor leaves Item null and creates no add-on controllers; they are
+			// created once the item is loaded, before the add-on registers are read.
 			ItemStack newStack = new ItemStack();
 
 			// Fields are written directly so that no add-on notification fires and the amount is
@@ -303,6 +308,8 @@ namespace ElleLia.VF.Items.Data
 			p_register.SubscribeContainerLoadCallback((itemRegister, index, definition) =>
 			{
 				newStack.Item = Item.LoadAndCreate(itemRegister, index, definition, p_container, p_database, newStack.Item);
+				if (index == 0 && newStack.Item != null)
+					newStack.CreateAddonControllers(p_container);
 			});
 			
 			p_register.SubscribePostLoadedCallback(() =>

@@ -39,9 +39,9 @@ namespace ElleLia.VF.Items.Data
             if (p_upgrade.ID > -1 && _upgradesMap.ContainsKey(p_upgrade.ID))
                 return false;
 
-            // IDs come from the current count, so after a removal a new upgrade can collide with
-            // an existing one: with IDs 0 and 1, removing 0 and adding gives ID 1, and Add throws.
-            p_upgrade.ID = _upgradesMap.Count;
+            // IDs follow the highest held one, so an ID freed by a removal is never given to a
+            // second upgrade while the first still holds it.
+            p_upgrade.ID = _upgradesMap.Count == 0 ? 0 : _upgradesMap.Keys.Max() + 1;
             
             _upgradesMap.Add(p_upgrade.ID, p_upgrade);
             return true;

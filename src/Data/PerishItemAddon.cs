@@ -2,9 +2,7 @@ using System;
 using ElleLia.Core.Architecture.Data;
 using ElleLia.Core.Save.Data;
 using ElleLia.Core.Save.Logic;
-using ElleLia.Core.Services.Save;
 using ElleLia.VF.DateTime.Logic;
-using ElleLia.VF.DayTime.Data.Save;
 using UnityEngine;
 
 

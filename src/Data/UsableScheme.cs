@@ -3,8 +3,6 @@ using AK.Wwise;
 using ElleLia.Core.Architecture.Data;
 using ElleLia.Core.Save.Data;
 using ElleLia.Core.Save.Logic;
-using ElleLia.Core.Services.Save;
-using ElleLia.VF.Items.Services.Save;
 using Sirenix.Serialization;
 using Sirenix.Utilities;
 using UnityEngine;

@@ -45,15 +45,15 @@ namespace ElleLia.VF.Items.Logic
 
         public void Remove(Item p_item, int p_amount = 1)
         {
-            ItemStack itemStack = GetStack(p_item);
+            // A non-stackable item is found by its own stack, matched by ID and GUID.
+            ItemStack itemStack = p_item.CanBeStacked ? GetStack(p_item) : _itemsStacks.Find(x => x.Item == p_item);
 
             if(itemStack == null)
             {
                 return;
             }
 
-            // A stack is removed once it reaches zero or below. Non-stackable items are never
-            // found, so removing them does nothing.
+            // A stack is removed once it reaches zero or below.
             itemStack.Amount -= p_amount;
 
             if(itemStack.Amount <= 0)

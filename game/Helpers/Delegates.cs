@@ -1,0 +1,30 @@
+using System;
+
+namespace ElleLia.Helpers
+{
+	public delegate float FloatDelegate();
+
+	public delegate float FloatDelegate<in T>(T p_value);
+
+	public delegate int IntDelegate<in T>(T p_value);
+
+	public enum MathDelegateOperation
+	{
+		Addition,
+		Multiplication
+	}
+
+	public static class DelegateExtensions
+	{
+		/// <summary>
+		/// Calls every handler and combines their results, where a plain call keeps only the last.
+		/// </summary>
+		public static float InvokeAllMembers(this FloatDelegate p_delegate, MathDelegateOperation p_operation)
+		{
+			float result = p_operation == MathDelegateOperation.Addition ? 0f : 1f;
+			foreach (FloatDelegate member in p_delegate.GetInvocationList())
+				result = p_operation == MathDelegateOperation.Addition ? result + member() : result * member();
+			return result;
+		}
+	}
+}
