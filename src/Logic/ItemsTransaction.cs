@@ -53,8 +53,9 @@ namespace ElleLia.VF.Items.Logic
                 return;
             }
 
-            // A stack is removed once it reaches zero or below.
-            itemStack.Amount -= p_amount;
+            // A stack is removed once it reaches zero; removing more than it holds empties it, since
+            // the stack ignores a negative amount.
+            itemStack.Amount = System.Math.Max(0, itemStack.Amount - p_amount);
 
             if(itemStack.Amount <= 0)
             {
