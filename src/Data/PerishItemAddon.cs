@@ -110,11 +110,11 @@ namespace ElleLia.VF.Items.Data
             _inGamePerishMinute = _dateTimeManager.Day.TotalGameMinutes + p_register.GetValue<ulong>(0u);
             _perished = p_register.GetValue<bool>(1u);
 
+            // Clears the timer set at creation, so a stack loaded perished never perishes again and
+            // an unperished one is left with only its restored timer.
+            _dateTimeManager.ClearPublisherTimers(this);
             if (!_perished)
             {
-                // Clears the timer set at creation before setting the restored one, so only one
-                // timer is left.
-                _dateTimeManager.ClearPublisherTimers(this);
                 _dateTimeManager.CreateTimer(_inGamePerishMinute, this, PerishedHandler);
             }
         }
