@@ -541,6 +541,7 @@ namespace ElleLia.VF.Items.Presentation
         protected void ResetItemInfo()
         {
             _itemInfoMainGroup.alpha = 0f;
+            _currentItemStackInInfo = null;
         }
 
         protected void UpdateSilver()
