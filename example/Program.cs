@@ -1,13 +1,9 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using ElleLia.Core.Architecture.Data;
-using ElleLia.Core.Architecture.Logic;
 using ElleLia.Core.Effects.Data;
 using ElleLia.Core.Effects.Logic;
-using ElleLia.Core.Save.Data;
 using ElleLia.Core.Save.Logic;
-using ElleLia.Core.Statistics.Logic;
 using ElleLia.Core.UI.Data;
 using ElleLia.Core.UI.Logic;
 using ElleLia.VF.Achievements.Logic;
@@ -19,9 +15,7 @@ using ElleLia.VF.Items.Presentation;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.Localization;
 using UnityEngine.UI;
-using Zenject;
 
 namespace ElleLia.Example
 {
@@ -36,27 +30,25 @@ namespace ElleLia.Example
 
         public static void Main()
         {
-            _food = Asset<ItemCategorySO>("Food_Category");
-            InspectorFields.Set(_food, "_name", new LocalizedString());
-            _tools = Asset<ItemCategorySO>("Tools_Category");
-            InspectorFields.Set(_tools, "_name", new LocalizedString("en", "Tools"));
+            _food = Assets.Category("Food");
+            _tools = Assets.Category("Tools", "Tools");
 
-            var hammer = Scheme<MiscellaneousSchemeSO>(101, "Hammer", _tools, 2.349f, 40);
-            var apple = Perishable(Scheme<MiscellaneousSchemeSO>(102, "Apple", _food, 0.2f, 3), 2);
-            var rotten = Scheme<MiscellaneousSchemeSO>(PerishItemAddonData.ROTTEN_FOOD_ITEM_ID, "Rotten Food", _food, 0.2f, 0);
-            var potion = Scheme<BufferSchemeSO>(103, "Strength Potion", _food, 0.5f, 25);
-            var strength = Asset<EffectDefinitionSO>("Strength_Effect");
+            var hammer = Assets.Scheme<MiscellaneousSchemeSO>(101, "Hammer", _tools, 2.349f, 40);
+            var apple = Assets.Perishable(Assets.Scheme<MiscellaneousSchemeSO>(102, "Apple", _food, 0.2f, 3), 2);
+            var rotten = Assets.Scheme<MiscellaneousSchemeSO>(PerishItemAddonData.ROTTEN_FOOD_ITEM_ID, "Rotten Food", _food, 0.2f, 0);
+            var potion = Assets.Scheme<BufferSchemeSO>(103, "Strength Potion", _food, 0.5f, 25);
+            var strength = Assets.Create<EffectDefinitionSO>("Strength_Effect");
             var effect = new EffectWithParameters(strength);
             effect.SetParameters(new StrengthParameters(10f));
             effect.SetConditions(new ICondition[] { new DurationCondition(60f) });
             InspectorFields.Set(potion.BufferData, "_bufferEffect", new[] { effect });
             InspectorFields.Set(potion.BufferData, "_useEvent", new AK.Wwise.Event { Name = "Play_Drink" });
 
-            var database = Database(hammer, apple, rotten, potion);
-            var config = Asset<ItemsSceneConfigSO>("Items_Scene_Config");
+            var database = Assets.Database(new ItemSchemeSO[] { hammer, apple, rotten, potion });
+            var config = Assets.Create<ItemsSceneConfigSO>("Items_Scene_Config");
 
             Console.WriteLine("== Items created from the database by ID");
-            var scene = StartScene(database, config, out ProjectContainer project);
+            var scene = Assets.StartScene(database, config, out ProjectContainer project);
             foreach (var id in new[] { new UlongID(101, 0), new UlongID(103, 7) })
             {
                 Item item = database.CreateEntityInstance(scene, id);
@@ -67,11 +59,11 @@ namespace ElleLia.Example
             var itemsManager = scene.GetElement<IItemsSceneManager>(true);
             Console.WriteLine($"IItemsSceneManager: {itemsManager.GetType().Name}, database {itemsManager.Database.name}, config {itemsManager.Config.name}");
             Console.WriteLine("A database with a null slot and a scheme without a name:");
-            var nameless = Scheme<MiscellaneousSchemeSO>(104, "", _tools, 1f, 1);
-            StartScene(Database(hammer, null, nameless), config, out _);
+            var nameless = Assets.Scheme<MiscellaneousSchemeSO>(104, "", _tools, 1f, 1);
+            Assets.StartScene(Assets.Database(new ItemSchemeSO[] { hammer, null, nameless }), config, out _);
 
             Console.WriteLine("== Buffer use and the has-items-effects achievement");
-            var achievementScheme = InspectorFields.Set(Asset<HasItemsEffectsAchievementsSchemeSO>("Has_Items_Effects_Achievement_Scheme"), "_items", new[] { potion });
+            var achievementScheme = InspectorFields.Set(Assets.Create<HasItemsEffectsAchievementsSchemeSO>("Has_Items_Effects_Achievement_Scheme"), "_items", new[] { potion });
             var achievement = achievementScheme.CreateController(new AchievementControllerArgs(scene, achievementScheme));
             var buffer = (BufferItem)potion.CreateEntityInstance(scene, 0);
             buffer.OnGetEffectsModifier += () => 1.5f;
@@ -129,61 +121,6 @@ namespace ElleLia.Example
         }
 
         static ulong Clock(ISceneContainer p_scene) => p_scene.GetElement<ElleLia.VF.DateTime.Logic.IDateTimeSceneManager>(true).Day.TotalGameMinutes;
-
-        static T Asset<T>(string p_name) where T : ScriptableObject, new()
-        {
-            var asset = ScriptableObject.CreateInstance<T>();
-            asset.name = p_name;
-            return asset;
-        }
-
-        static T Scheme<T>(uint p_id, string p_name, ItemCategorySO p_category, float p_weight, int p_value) where T : ItemSchemeSO, new()
-        {
-            var scheme = Asset<T>(p_name.Replace(' ', '_') + "_Scheme");
-            InspectorFields.Set(scheme, "_elementId", new UintID(p_id));
-            scheme.Data.Category = p_category;
-            scheme.Data.Weight = p_weight;
-            scheme.Data.BaseValue = p_value;
-            InspectorFields.Set(scheme.Data, "_name", new LocalizedString("en", p_name));
-            InspectorFields.Set(scheme.Data, "_description", new LocalizedString("en", $"A {p_name.ToLower()}."));
-            return scheme;
-        }
-
-        static T Perishable<T>(T p_scheme, int p_days) where T : ItemSchemeSO
-        {
-            var data = InspectorFields.Set(new PerishItemAddonData(), "_daysToPerish", p_days);
-            InspectorFields.Set(p_scheme.Data, "_addons", new IItemAddonInspector[] { InspectorFields.Set(new PerishItemAddon(), "_data", data) });
-            return p_scheme;
-        }
-
-        static TypesRegistersData<T> Registers<T>(params Type[] p_types) => InspectorFields.Set(new TypesRegistersData<T>(), "_registers",
-            p_types.ToDictionary(x => x, x => Asset<RegisterDefinitionSO>(x.Name + "_Register")));
-
-        static ItemsDatabaseSO Database(params ItemSchemeSO[] p_schemes)
-        {
-            var database = Asset<ItemsDatabaseSO>("Items_Database");
-            database.Elements = p_schemes;
-            var container = InspectorFields.Set(Asset<SaveContainerDefinitionSO>("Item_Save_Container"), "_registers",
-                new[] { Asset<RegisterDefinitionSO>("Item_Types_Register"), Asset<RegisterDefinitionSO>("Item_Upgrades_Register") });
-            InspectorFields.Set(database.ItemSaveRegisters, "_itemSaveContainer", container);
-            InspectorFields.Set(database.ItemSaveRegisters, "_itemRegisters", Registers<Item>(typeof(MiscellaneousItem), typeof(UsableItem), typeof(BufferItem)));
-            InspectorFields.Set(database.ItemSaveRegisters, "_addonRegisters", Registers<IItemStackAddonController>(typeof(PerishItemStackAddonController)));
-            return database;
-        }
-
-        static SceneContainer StartScene(ItemsDatabaseSO p_database, ItemsSceneConfigSO p_config, out ProjectContainer p_project)
-        {
-            var scene = new GameObject("Scene").AddComponent<SceneContainer>();
-            var itemsInstaller = InspectorFields.Set(Asset<ItemsSceneInstallerSO>("Items_Scene_Installer"), "_config", p_config);
-            InspectorFields.Set(scene, "_installers", new ScriptableObjectInstaller[] { Asset<GameSceneInstallerSO>("Game_Scene_Installer"), itemsInstaller });
-            p_project = new ProjectContainer(new ProjectDatabases(p_database));
-            scene.StartScene(p_project);
-
-            var player = new ObjectContainer(scene, new GameObject("Player"));
-            player.AddElement(new StatisticsObjectManager(player));
-            p_project.Player = player;
-            return scene;
-        }
 
         static GameObject UiObject(string p_name, Transform p_parent, params Type[] p_components)
         {
