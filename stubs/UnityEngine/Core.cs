@@ -16,7 +16,6 @@ namespace UnityEngine
         public static Vector2 zero => new(0, 0);
 
         public static Vector2 operator +(Vector2 a, Vector2 b) => new(a.x + b.x, a.y + b.y);
-        public static Vector2 operator -(Vector2 a, Vector2 b) => new(a.x - b.x, a.y - b.y);
 
         public override string ToString() => $"({x}, {y})";
     }
@@ -113,7 +112,7 @@ namespace UnityEngine
         }
     }
 
-    public enum LogType { Error, Assert, Warning, Log, Exception }
+    public enum LogType { Error }
 
     public static class Application
     {

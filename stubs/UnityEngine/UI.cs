@@ -72,15 +72,9 @@ namespace UnityEngine.UI
 
     public class ScrollRect : MonoBehaviour
     {
-        private float _verticalNormalizedPosition;
-
         public RectTransform content { get; set; }
 
-        public float verticalNormalizedPosition
-        {
-            get => _verticalNormalizedPosition;
-            set => _verticalNormalizedPosition = value;
-        }
+        public float verticalNormalizedPosition { get; set; }
     }
 }
 
