@@ -67,6 +67,17 @@ namespace ElleLia.VF.Items.Tests
         }
 
         [Fact]
+        public void UsedOutItemOnlyForDurability()
+        {
+            var scheme = Buffer(1);
+            var usedOut = Buffer(2);
+            InspectorFields.Set(InspectorFields.Set(scheme.BufferData, "_usedOutItem", usedOut), "_usageType", UsageType.Infinity);
+            Assert.Null(scheme.BufferData.UsedOutItem);
+            InspectorFields.Set(scheme.BufferData, "_usageType", UsageType.Durability);
+            Assert.Same(usedOut, scheme.BufferData.UsedOutItem);
+        }
+
+        [Fact]
         public void AchievementUnlocksWhenPlayerHasEveryConditionalEffect()
         {
             var first = Buffer(1, Effect("Strong", 1f), Effect("Timed", 1f, new DurationCondition(5f)));

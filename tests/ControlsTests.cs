@@ -125,12 +125,13 @@ namespace ElleLia.VF.Items.Tests
             Object.Destroy(template);
         }
 
-        private static (TorchBehaviour, GameObject, AK.Wwise.Event) Torch(bool p_burnOnStart)
+        private static (TorchBehaviour, GameObject, AK.Wwise.Event) Torch(bool p_burnOnStart, bool p_fireActive = true)
         {
             var owner = new GameObject("Torch");
             owner.SetActive(false);
             var fire = new GameObject("Fire", typeof(VisualEffect));
             fire.transform.SetParent(owner.transform);
+            fire.SetActive(p_fireActive);
             var sound = new AK.Wwise.Event();
             var torch = owner.AddComponent<TorchBehaviour>();
             InspectorFields.Set(InspectorFields.Set(torch, "_burnOnStart", p_burnOnStart), "_torchFireSFX", sound);
@@ -153,14 +154,17 @@ namespace ElleLia.VF.Items.Tests
             Object.Destroy(owner);
         }
 
-        [Fact]
-        public void Torch_WithoutBurnOnStartStaysOutUntilLitThenRelights()
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void Torch_WithoutBurnOnStartStaysOutUntilLitThenRelights(bool p_fireActive)
         {
-            var (torch, fire, sound) = Torch(false);
+            var (torch, fire, sound) = Torch(false, p_fireActive);
             GameObject owner = torch.gameObject;
 
-            Assert.Equal((false, 0), (sound.IsPlayingOn(owner), sound.PostCount));
+            Assert.Equal((false, false, 0), (fire.activeSelf, sound.IsPlayingOn(owner), sound.PostCount));
             torch.Burn();
+            Assert.Equal((true, true), (fire.activeSelf, sound.IsPlayingOn(owner)));
             owner.SetActive(false);
             owner.SetActive(true);
             Assert.Equal((true, true), (fire.activeSelf, sound.IsPlayingOn(owner)));

@@ -18,8 +18,11 @@ namespace ElleLia.VF.Items.Tests
         {
             var scheme = Scheme();
             using var scene = new TestScene(Assets.Database(new ItemSchemeSO[] { Scheme(8), scheme }));
-            var item = scene.Project.Databases.GetElement<ItemsDatabaseSO>(true).CreateEntityInstance(scene.Scene, new UlongID(7, 3));
+            var database = scene.Project.Databases.GetElement<ItemsDatabaseSO>(true);
+            var item = database.CreateEntityInstance(scene.Scene, new UlongID(7, 3));
             Assert.Equal(("Iron Sword", scheme.Data.Category, 1.23f, new UlongID(7, 3)), (item.Name, item.ItemCategory, item.Weight, item.ID));
+            Assert.Null(database.CreateEntityInstance(scene.Scene, new UlongID(9, 3), p_throwError: false));
+            Assert.Throws<System.Collections.Generic.KeyNotFoundException>(() => database.CreateEntityInstance(scene.Scene, new UlongID(9, 3)));
             scheme.Data.Category = null;
             Assert.Throws<NullReferenceException>(() => scheme.CreateEntityInstance(scene.Scene, 0));
         }
@@ -97,6 +100,7 @@ namespace ElleLia.VF.Items.Tests
             Assert.Equal(new[] { ore, wood, ore }, tab.Categories);
             Assert.True(group.CheckCategory(wood) && !group.CheckCategory(ore));
             Assert.Equal(("Dry Wood", "Dry Wood", "Rock ore"), (wood.Name, wood.LocalizedName, ore.LocalizedName));
+            Assert.Equal("Cordage", Assets.Category("Cordage").LocalizedName);
             Assert.Equal("Raw Resources", type.ElementName);
         }
 

@@ -48,7 +48,12 @@ namespace ElleLia.VF.Items.Tests
             scene.PassMinutes(2880);
             Assert.Empty(destroyedPerished);
             Assert.Empty(sourcePerished);
-            Assert.Single(copyPerished);
+            Assert.Equal(copy, Assert.Single(copyPerished).Item1);
+
+            scene.PassMinutes(1440);
+            var perishedCopy = Watch(new ItemStack(copy));
+            scene.PassMinutes(1);
+            Assert.Empty(perishedCopy);
         }
 
         [Fact]

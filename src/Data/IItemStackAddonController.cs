@@ -13,7 +13,7 @@ namespace ElleLia.VF.Items.Data
 
 		void Destroy();
 
-		IItemStackAddonController Copy();
+		IItemStackAddonController Copy(ItemStack p_stack);
 
 		/// <summary>
 		/// Called when the stack grows so the add-on can account for the added amount.

@@ -135,7 +135,7 @@ namespace ElleLia.VF.Items.Data
 			// add-on state such as a perish time carries over.
 			foreach (IItemStackAddonController addon in p_itemStack.GetAddons())
 			{
-				IItemStackAddonController controller = addon.Copy();
+				IItemStackAddonController controller = addon.Copy(this);
 				_addons[controller.GetType()] = controller;
 			}
 			

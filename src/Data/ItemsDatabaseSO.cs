@@ -21,9 +21,8 @@ namespace ElleLia.VF.Items.Data
         public Item CreateEntityInstance(ISceneContainer p_sceneContainer, UlongID p_entityID, string p_entityGuid = "", bool p_throwError = true)
         {
             // Lookup uses the first half of the ID and passes the second half as params. With
-            // p_throwError false, a missing scheme gives null, and calling on it throws a
-            // NullReferenceException.
-            return GetElementByID(p_entityID.GetUintID(), p_throwError).CreateEntityInstance(p_sceneContainer, p_entityID.Uint2, p_entityGuid, p_throwError);
+            // p_throwError false, a missing scheme gives null.
+            return GetElementByID(p_entityID.GetUintID(), p_throwError)?.CreateEntityInstance(p_sceneContainer, p_entityID.Uint2, p_entityGuid, p_throwError);
         }
         public Item CreateEntityInstance(ISceneContainer p_sceneContainer, ReferenceID p_entityID, string p_entityGuid = "", bool p_throwError = true)
         {

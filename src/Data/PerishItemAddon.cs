@@ -55,22 +55,21 @@ namespace ElleLia.VF.Items.Data
             _dateTimeManager.ClearPublisherTimers(this);
         }
 
-        public IItemStackAddonController Copy()
+        public IItemStackAddonController Copy(ItemStack p_stack)
         {
             var copy = new PerishItemStackAddonController();
             
             copy._sceneContainer = _sceneContainer;
-            // The copy keeps the source's stack reference, so its perish event reports the
-            // original stack rather than the new one.
-            copy._stack = _stack;
+            copy._stack = p_stack;
             copy._data = _data;
             copy._dateTimeManager = _dateTimeManager;
             copy._inGamePerishMinute = _inGamePerishMinute;
             copy._perished = _perished;
             
             // The copy gets its own timer, keyed to itself, so destroying either controller leaves
-            // the other's timer in place.
-            _dateTimeManager.CreateTimer(_inGamePerishMinute, copy, copy.PerishedHandler);
+            // the other's timer in place; a perished copy gets none.
+            if (!_perished)
+                _dateTimeManager.CreateTimer(_inGamePerishMinute, copy, copy.PerishedHandler);
 
             return copy;
         }

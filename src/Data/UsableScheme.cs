@@ -54,9 +54,7 @@ namespace ElleLia.VF.Items.Data
         {
             get
             {
-                // Uses a flag test unlike the other getters, so this differs only if UsageType is
-                // a flags enum with combined values.
-                if (!(_usageType.HasFlag(UsageType.Durability)))
+                if (this._usageType != UsageType.Durability)
                     return null;
 
                 return _usedOutItem;

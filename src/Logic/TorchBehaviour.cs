@@ -19,7 +19,8 @@ namespace ElleLia.VF.Items.Logic
 
 		private void Awake()
 		{
-			_vfx = GetComponentInChildren<VisualEffect>();
+			_vfx = GetComponentInChildren<VisualEffect>(true);
+			if (!_burnOnStart) _vfx.gameObject.SetActive(false);
 			
 			// _burn decides whether the next OnEnable relights the torch.
 			_burn = _burnOnStart;
