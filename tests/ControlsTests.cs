@@ -86,6 +86,9 @@ namespace ElleLia.VF.Items.Tests
             refs.AddArrow.onClick.Invoke();
             refs.AcceptButton.onClick.Invoke();
             Assert.Equal((1, 0, false), (box.Value, confirmed, refs.transform.parent.gameObject.activeSelf));
+            box.Open(new ItemStack(null, Assets.Scheme<MiscellaneousSchemeSO>(2, "Pebble", Assets.Category("Ore"), 1f, 1).CreateEntityInstance(null, 0), 1));
+            refs.ValueSlider.value = 0.5f;
+            Assert.Equal((1, "1/1"), (box.Value, refs.CurrentAmount.text));
             Object.Destroy(refs.transform.parent.gameObject);
         }
 

@@ -45,6 +45,8 @@ namespace ElleLia.VF.Items.Tests
             Assert.Equal(p_value, item.GetValue());
             item.OnGetValueModifiers += _ => 1.25f;
             Assert.Equal(p_handledValue, item.GetValue());
+            item.OnGetValueModifiers += _ => 0.8f;
+            Assert.Equal(p_value, item.GetValue());
         }
 
         [Fact]

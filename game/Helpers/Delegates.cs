@@ -26,5 +26,16 @@ namespace ElleLia.Helpers
 				result = p_operation == MathDelegateOperation.Addition ? result + member() : result * member();
 			return result;
 		}
+
+		/// <summary>
+		/// The same for handlers that take an argument.
+		/// </summary>
+		public static float InvokeAllMembers<T>(this FloatDelegate<T> p_delegate, T p_value, MathDelegateOperation p_operation)
+		{
+			float result = p_operation == MathDelegateOperation.Addition ? 0f : 1f;
+			foreach (FloatDelegate<T> member in p_delegate.GetInvocationList())
+				result = p_operation == MathDelegateOperation.Addition ? result + member(p_value) : result * member(p_value);
+			return result;
+		}
 	}
 }

@@ -139,9 +139,9 @@ namespace ElleLia.VF.Items.Data
 		public int GetValue()
 		{
 			// Scheme calculation first, BaseValue when no scheme delegate is set; subscriber
-			// modifiers then scale it, defaulting to 1.
+			// modifiers are multiplied together and then scale it, defaulting to 1.
 			var itemValue = GetValueDelegate?.Invoke(this) ?? BaseValue;
-			var modifiers = OnGetValueModifiers?.Invoke(this) ?? 1f;
+			var modifiers = OnGetValueModifiers?.InvokeAllMembers(this, MathDelegateOperation.Multiplication) ?? 1f;
 			
 			// For example a value of 10 with modifier 1.25 gives 12.5, which Mathf.RoundToInt
 			// rounds to 12 because it rounds halves to even.

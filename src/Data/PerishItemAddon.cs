@@ -81,17 +81,16 @@ namespace ElleLia.VF.Items.Data
             if (_perished)
                 return;
 
-            // The old timer is cleared before the other stack is checked, so merging with a stack
-            // that has no perish add-on leaves this one with no timer.
-            _dateTimeManager.ClearPublisherTimers(this);
-            
+            // Merging with a stack that has no perish add-on keeps this one's timer.
             if (!p_other.TryGetAddon(out PerishItemStackAddonController otherPerishAddon))
                 return;
             
+            _dateTimeManager.ClearPublisherTimers(this);
+            
             // Amount-weighted mean of both perish minutes: 3 items due at 1000 and 1 due at 2000
-            // give 1250, truncated to 32 bits.
-            _inGamePerishMinute = (uint)((long)(uint)_inGamePerishMinute * _stack.Amount + (long)(uint)otherPerishAddon._inGamePerishMinute * p_other.Amount);
-            _inGamePerishMinute /= (uint)(_stack.Amount + p_other.Amount);
+            // give 1250.
+            _inGamePerishMinute = _inGamePerishMinute * (ulong)_stack.Amount + otherPerishAddon._inGamePerishMinute * (ulong)p_other.Amount;
+            _inGamePerishMinute /= (ulong)(_stack.Amount + p_other.Amount);
             _dateTimeManager.CreateTimer(_inGamePerishMinute, this, PerishedHandler);
         }
         

@@ -144,8 +144,8 @@ namespace ElleLia.VF.Items.Presentation
         private void SliderValueChangedHandler(float p_value)
         {
             // The exact ends give min and max. In between, the value is rounded down and kept at
-            // or below max−1, so only the far right end reaches max. For example, max 5 and 0.6
-            // give 1 + (int)2.4 = 3.
+            // or below max−1 but not below min, so only the far right end reaches a max above 1.
+            // For example, max 5 and 0.6 give 1 + (int)2.4 = 3.
             if(Mathf.Approximately(p_value, 1.0f))
             {
                 Value = _maxValue;
@@ -156,7 +156,7 @@ namespace ElleLia.VF.Items.Presentation
             }
             else
             {
-                Value = Mathf.Min(_minValue + (int)((_maxValue - 1) * p_value), _maxValue - 1);
+                Value = Mathf.Max(_minValue, Mathf.Min(_minValue + (int)((_maxValue - 1) * p_value), _maxValue - 1));
             }
 
             UpdateAmount();
