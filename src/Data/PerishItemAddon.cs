@@ -19,6 +19,15 @@ namespace ElleLia.VF.Items.Data
     }
 
     /// <summary>
+    /// Inspector entry that pairs the perish stack controller with its data type; the generic base
+    /// carries all behaviour.
+    /// </summary>
+    [Serializable]
+    public class PerishItemAddon : ItemAddonInspector<PerishItemStackAddonController, PerishItemAddonData>
+    {
+    }
+
+    /// <summary>
     /// Schedules a game-time timer at creation; when it fires it marks the stack perished and
     /// raises the perish event with the rotten-food scheme.
     /// </summary>
