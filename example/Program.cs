@@ -156,7 +156,7 @@ namespace ElleLia.Example
 
             var elements = Enumerable.Range(0, 6).Select(i => Element(root.transform, $"Element_{i}", i == 2 ? template : null)).ToArray();
             InspectorFields.Set(panel.PanelReferences, "_panelElements", elements);
-            foreach ((string name, bool all, ItemCategorySO category) in new[] { ("All", true, (ItemCategorySO)null), ("Food", false, _food), ("Tools", false, _tools) })
+            foreach ((string name, bool all, ItemCategorySO category) in new[] { ("All", true, null), ("Food", false, _food), ("Tools", false, _tools) })
             {
                 var tab = UiObject(name, elements[1].Transform, typeof(ItemTab)).GetComponent<ItemTab>();
                 InspectorFields.Set(tab, "_all", all);
@@ -173,7 +173,7 @@ namespace ElleLia.Example
             }
 
             var scrollRect = Ui<ScrollRect>("Scroll_View", root.transform);
-            scrollRect.content = (RectTransform)elements[2].Transform;
+            scrollRect.content = elements[2].Transform;
             InspectorFields.Set(panel, "_data", new ItemListUIData { ScrollSensitivity = 1f, DragOptions = new DragOptions { DraggedAlpha = 0.6f } });
             InspectorFields.Set(panel, "_scrollRect", scrollRect);
             InspectorFields.Set(panel, "_scrollRectBackground", Ui<Image>("Scroll_Background", root.transform));

@@ -64,10 +64,10 @@ namespace ElleLia.VF.Items.Data
 
             // A user without a statistics manager still counts as a successful use and hears the
             // sound, but receives no effects.
-            if (((IContainer<IContainerElement<IObjectContainer>>)p_user).GetElement<IStatisticsObjectManager>(false) == null)
+            if (p_user.GetElement<IStatisticsObjectManager>(false) == null)
                 return true;
 
-            var effectManager = ((IContainer<IContainerElement<ISceneContainer>>)p_user.Scene).GetElement<IEffectsSceneManager>(false);
+            var effectManager = p_user.Scene.GetElement<IEffectsSceneManager>(false);
             CreateEffects();
             
             foreach (EffectWithParameters buffEffect in _effects)

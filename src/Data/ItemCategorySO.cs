@@ -25,7 +25,7 @@ namespace ElleLia.VF.Items.Data
 		/// <summary>
 		/// Derived from the asset name, for example "Wood_Category" becomes "Wood".
 		/// </summary>
-		public string Name => ((string)name).RemoveWhitespaces().Replace("Category", string.Empty).Replace("_", " ").Trim();
+		public string Name => name.RemoveWhitespaces().Replace("Category", string.Empty).Replace("_", " ").Trim();
 		public UintID TypeID => _typeId;
 		public AnimationSetSO ItemAnimationSet => _itemAnimationSet;
 		/// <summary>

@@ -7,6 +7,6 @@ namespace ElleLia.VF.Items.Data
 		/// <summary>
 		/// Derived from the asset name with special characters and "Definition" removed.
 		/// </summary>
-		public string Name => ((string)name).RemoveSpecialCharacters().Replace("Definition", string.Empty);
+		public string Name => name.RemoveSpecialCharacters().Replace("Definition", string.Empty);
 	}
 }
