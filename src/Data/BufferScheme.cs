@@ -120,8 +120,7 @@ namespace ElleLia.VF.Items.Data
                 
                 for (int j = 0; j < conditions.Length; j++)
                 {
-                    ICondition cond = origin.Conditions[j];
-                    conditions[j] = cond.Copy();
+                    conditions[j] = origin.Conditions[j].Copy();
                 }
                 
                 copy.SetParameters(parameters);

@@ -210,8 +210,7 @@ namespace ElleLia.VF.Items.Data
 				
 				var registerDefinition = p_database.ItemSaveRegisters.GetRegisterFromUpgrade(currentUpgrade.GetType());
 				var guid = p_register.CreateRuntimeRegister(registerDefinition);
-				var upgrade = currentUpgrade; //copy in case of bug if lambda catches target register to other item
-				p_register.SubscribeRuntimeRegisterSaveCallback(guid, register => upgrade.Save(register));
+				p_register.SubscribeRuntimeRegisterSaveCallback(guid, register => currentUpgrade.Save(register));
 			}
 		}
 

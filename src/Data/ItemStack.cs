@@ -259,9 +259,6 @@ namespace ElleLia.VF.Items.Data
 			
 			foreach (IItemStackAddonController addon in _addons.Values)
 			{
-				// The local copy gives each callback its own add-on instead of relying on loop
-				// variable capture.
-				IItemStackAddonController currentAddon = addon;
 				var definition = p_database.ItemSaveRegisters.GetRegisterFromAddon(addon.GetType());
 				
 				// Add-ons without a register definition in the database are not saved and keep
@@ -274,7 +271,7 @@ namespace ElleLia.VF.Items.Data
 				p_register.SubscribeRuntimeRegisterSaveCallback(runtimeId, 
 					(register) =>
 					{
-						currentAddon.Save(register);
+						addon.Save(register);
 					});
 			}
 			

@@ -97,9 +97,8 @@ namespace ElleLia.VF.Items.Presentation
             // slider starting at 0 matches.
             Value = Mathf.Min(Value, _maxValue);
             
-            int itemTotalValue    = _currentItem.GetValue();
             _references.ItemName.text = _currentItem.Name;
-            _references.ItemValue.text = $"{itemTotalValue}";
+            _references.ItemValue.text = $"{_currentItem.GetValue()}";
             _references.ItemWeight.text = $"{_currentItem.Weight}";
             _references.ItemIcon.sprite = _currentItem.Icon;
             _references.CurrentAmount.text = $"{Value}/{_maxValue}";
