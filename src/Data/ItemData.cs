@@ -25,14 +25,14 @@ namespace ElleLia.VF.Items.Data
         [SerializeField, Min(0)]
         public int BaseValue = 1;
 
-        [SerializeField, Range(1, 5)]
+        [SerializeField, Range(1, TierValueModifierSO.TIER_MAX)]
         public int Tier = 1;
 
         [Space] public bool CanBeStacked = true;
         /// <summary>
         /// Weight is limited to 0–100 in the inspector and truncated to two decimals on the Item.
         /// </summary>
-        [Range(0, 100)] public float Weight;
+        [Range(0, ItemsSceneConfigSO.MAX_ITEM_WEIGHT)] public float Weight;
 
         [OdinSerialize] private IItemAddonInspector[] _addons = Array.Empty<IItemAddonInspector>();
 

@@ -77,7 +77,7 @@ namespace ElleLia.VF.Items.Data
         {
             // Weight is clamped to 0..100 and scaled to 0..1, so a weight of 250 evaluates the
             // curve at 1.
-            float modifiedWeight = Mathf.Max(0, Mathf.Min(p_weight, 100)) / 100;
+            float modifiedWeight = Mathf.Max(0, Mathf.Min(p_weight, ItemsSceneConfigSO.MAX_ITEM_WEIGHT)) / ItemsSceneConfigSO.MAX_ITEM_WEIGHT;
             float evaluation = _weightValueCurve.Evaluate(modifiedWeight) * _evaluationMultiplier;
             
             // Like the tier modifier, this result is floored at 1, so weight can raise an item's
