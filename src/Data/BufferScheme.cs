@@ -94,14 +94,14 @@ namespace ElleLia.VF.Items.Data
             
             for (int i = 0; i < _effects.Length; i++)
             {
-                EffectWithParameters effects = _effects[i];
+                EffectWithParameters effect = _effects[i];
 
-                foreach (ICondition condition in effects.Conditions)
+                foreach (ICondition condition in effect.Conditions)
                 {
                     (condition as IConditionModifiable)?.Modify(modifiedValue);
                 }
                 
-                (effects.Parameters as IEffectParametersModifiable)?.Modify(modifiedValue);
+                (effect.Parameters as IEffectParametersModifiable)?.Modify(modifiedValue);
             }
         }
         

@@ -45,14 +45,14 @@ namespace ElleLia.VF.Items.Logic
             // Unlocks when every conditional effect of every chosen buffer is active on the
             // player. Effects without conditions are skipped. If there are no conditional effects
             // at all, it unlocks at once.
-            foreach(var item in _items.SelectMany(item => item.BufferData.BufferEffects))
+            foreach(var effect in _items.SelectMany(item => item.BufferData.BufferEffects))
             {
-                if(item.Conditions.Length <= 0)
+                if(effect.Conditions.Length <= 0)
                 {
                     continue;
                 }
 
-                if(!_effectsSceneManager.HasEffect(playerContainer, item.Definition))
+                if(!_effectsSceneManager.HasEffect(playerContainer, effect.Definition))
                 {
                     return;
                 }

@@ -70,11 +70,11 @@ namespace ElleLia.VF.Items.Logic
                 return null;
             }
 
-            foreach(ItemStack t in _itemsStacks)
+            foreach(ItemStack itemStack in _itemsStacks)
             {
-                if(t.Item.ID.Equals(p_item.ID))
+                if(itemStack.Item.ID.Equals(p_item.ID))
                 {
-                    return t;
+                    return itemStack;
                 }
             }
 
