@@ -24,154 +24,154 @@ namespace ElleLia.VF.Items.Tests
         [Fact]
         public void OpeningListsEveryStackByNameWithTotals()
         {
-            using var p = new PanelBuilder();
+            using var builder = new PanelBuilder();
 
-            Assert.Equal(_byName, p.Shown());
-            Assert.Equal(0, p.Tab);
-            Assert.Equal(new[] { "78", "18" }, p.Texts[5..7]);
-            Assert.Equal(0f, p.MainGroup.alpha);
+            Assert.Equal(_byName, builder.Shown());
+            Assert.Equal(0, builder.Tab);
+            Assert.Equal(new[] { "78", "18" }, builder.Texts[5..7]);
+            Assert.Equal(0f, builder.MainGroup.alpha);
         }
 
         [Fact]
         public void TabsFilterSlotsAndArrowsCycleUsableTabs()
         {
-            using var p = new PanelBuilder();
+            using var builder = new PanelBuilder();
 
-            p.ClickTab(2);
-            Assert.Equal(new[] { "Candle", "Rope" }, p.Shown());
-            p.Next.onClick.Invoke();
-            Assert.Equal(0, p.Tab);
+            builder.ClickTab(2);
+            Assert.Equal(new[] { "Candle", "Rope" }, builder.Shown());
+            builder.Next.onClick.Invoke();
+            Assert.Equal(0, builder.Tab);
 
-            p.Panel.Tabs[1].GetComponent<UnityEngine.UI.Button>().interactable = false;
-            p.Next.onClick.Invoke();
-            Assert.Equal(2, p.Tab);
-            p.Previous.onClick.Invoke();
-            Assert.Equal(0, p.Tab);
-            p.Previous.onClick.Invoke();
-            Assert.Equal(2, p.Tab);
+            builder.Panel.Tabs[1].GetComponent<UnityEngine.UI.Button>().interactable = false;
+            builder.Next.onClick.Invoke();
+            Assert.Equal(2, builder.Tab);
+            builder.Previous.onClick.Invoke();
+            Assert.Equal(0, builder.Tab);
+            builder.Previous.onClick.Invoke();
+            Assert.Equal(2, builder.Tab);
         }
 
         [Fact]
         public void ASortPressedTwiceFlipsDirection()
         {
-            using var p = new PanelBuilder();
+            using var builder = new PanelBuilder();
 
-            p.Press(ItemSortingType.Amount);
-            Assert.Equal(new[] { "Candle", "Apple", "Rope", "Dagger" }, p.Shown());
-            p.Press(ItemSortingType.Amount);
-            Assert.Equal(new[] { "Dagger", "Rope", "Apple", "Candle" }, p.Shown());
-            Assert.Equal(-1f, p.Labels[1].Arrow.localScale.y);
+            builder.Press(ItemSortingType.Amount);
+            Assert.Equal(new[] { "Candle", "Apple", "Rope", "Dagger" }, builder.Shown());
+            builder.Press(ItemSortingType.Amount);
+            Assert.Equal(new[] { "Dagger", "Rope", "Apple", "Candle" }, builder.Shown());
+            Assert.Equal(-1f, builder.Labels[1].Arrow.localScale.y);
         }
 
         [Fact]
         public void HoverFillsInfoExitEmptiesItClicksRaise()
         {
-            using var p = new PanelBuilder();
-            var slot = p.Slot("Dagger");
+            using var builder = new PanelBuilder();
+            var slot = builder.Slot("Dagger");
             int left = 0, right = 0;
-            p.Panel.OnSlotLeftClicked += () => left++;
-            p.Panel.OnSlotRightClicked += () => right++;
+            builder.Panel.OnSlotLeftClicked += () => left++;
+            builder.Panel.OnSlotRightClicked += () => right++;
 
             slot.OnPointerEnter(Pointer());
-            Assert.Equal(new[] { "Dagger", "Dagger description", "Alpha", "2", "30" }, p.Texts[..5]);
-            Assert.Equal((1f, 0f), (p.MainGroup.alpha, p.DurabilityGroup.alpha));
+            Assert.Equal(new[] { "Dagger", "Dagger description", "Alpha", "2", "30" }, builder.Texts[..5]);
+            Assert.Equal((1f, 0f), (builder.MainGroup.alpha, builder.DurabilityGroup.alpha));
 
             slot.OnPointerClick(Pointer());
             slot.OnPointerClick(Pointer(PointerEventData.InputButton.Right));
             Assert.Equal((1, 1), (left, right));
 
             slot.OnPointerExit(Pointer());
-            Assert.Equal(0f, p.MainGroup.alpha);
+            Assert.Equal(0f, builder.MainGroup.alpha);
         }
 
         [Fact]
         public void DragTakesTheSelectedSlotAndIgnoresHover()
         {
-            using var p = new PanelBuilder();
-            var slot = p.Slot("Dagger");
+            using var builder = new PanelBuilder();
+            var slot = builder.Slot("Dagger");
 
             slot.OnPointerEnter(Pointer());
             slot.OnBeginDrag(Pointer());
-            p.Slot("Rope").OnPointerEnter(Pointer());
-            Assert.True(p.Panel.DragAndDropController.IsDragging);
-            Assert.Equal(0f, p.MainGroup.alpha);
+            builder.Slot("Rope").OnPointerEnter(Pointer());
+            Assert.True(builder.Panel.DragAndDropController.IsDragging);
+            Assert.Equal(0f, builder.MainGroup.alpha);
 
             slot.OnDrag(new PointerEventData(EventSystem.current) { position = new Vector2(40, 50) });
             PlayerLoop.Frame(0);
             Assert.Equal(new Vector2(40, 50), slot.RectTransform.anchoredPosition);
 
             slot.OnEndDrag(Pointer());
-            Assert.False(p.Panel.DragAndDropController.IsDragging);
+            Assert.False(builder.Panel.DragAndDropController.IsDragging);
         }
 
         [Fact]
         public void RestrictionsHideTabsAndSlotsOnReopening()
         {
-            using var p = new PanelBuilder();
+            using var builder = new PanelBuilder();
 
-            p.Panel.SetUiCategoriesRestrictions(true, p.CategoryA);
-            p.Reopen();
-            Assert.Equal(new[] { true, true, false }, p.TabsShown);
-            Assert.Equal(new[] { "Apple", "Dagger" }, p.Shown());
-            p.Next.onClick.Invoke();
-            p.Next.onClick.Invoke();
-            Assert.Equal(0, p.Tab);
+            builder.Panel.SetUiCategoriesRestrictions(true, builder.CategoryA);
+            builder.Reopen();
+            Assert.Equal(new[] { true, true, false }, builder.TabsShown);
+            Assert.Equal(new[] { "Apple", "Dagger" }, builder.Shown());
+            builder.Next.onClick.Invoke();
+            builder.Next.onClick.Invoke();
+            Assert.Equal(0, builder.Tab);
 
-            p.Panel.SetUiCategoriesRestrictions(true);
-            p.Reopen();
-            Assert.Equal(new[] { true, false, false }, p.TabsShown);
-            Assert.Empty(p.Shown());
+            builder.Panel.SetUiCategoriesRestrictions(true);
+            builder.Reopen();
+            Assert.Equal(new[] { true, false, false }, builder.TabsShown);
+            Assert.Empty(builder.Shown());
 
-            p.Panel.SetUiCategoriesRestrictions(false);
-            p.Reopen();
-            Assert.Equal(new[] { true, true, true }, p.TabsShown);
-            Assert.Equal(_byName, p.Shown());
+            builder.Panel.SetUiCategoriesRestrictions(false);
+            builder.Reopen();
+            Assert.Equal(new[] { true, true, true }, builder.TabsShown);
+            Assert.Equal(_byName, builder.Shown());
         }
 
         [Fact]
         public void WheelScrollsOnlyOverTheBackground()
         {
-            using var p = new PanelBuilder();
+            using var builder = new PanelBuilder();
 
             Wheel(50);
-            Assert.Equal(-24f, p.Scroll.content.anchoredPosition.y);
+            Assert.Equal(-24f, builder.Scroll.content.anchoredPosition.y);
             Wheel(150);
-            Assert.Equal(-24f, p.Scroll.content.anchoredPosition.y);
+            Assert.Equal(-24f, builder.Scroll.content.anchoredPosition.y);
         }
 
         [Fact]
         public void LocaleChangeRereadsTheInfo()
         {
-            using var p = new PanelBuilder();
-            var slot = p.Slot("Dagger");
+            using var builder = new PanelBuilder();
+            var slot = builder.Slot("Dagger");
             slot.ItemStack.Item.LocalizedName["fr"] = "Dague";
 
             slot.OnPointerEnter(Pointer());
             LocalizationSettings.SelectedLocale = new Locale("fr");
-            Assert.Equal("Dague", p.Texts[0]);
+            Assert.Equal("Dague", builder.Texts[0]);
 
             slot.OnPointerExit(Pointer());
             LocalizationSettings.SelectedLocale = new Locale("en");
-            Assert.Equal(0f, p.MainGroup.alpha);
+            Assert.Equal(0f, builder.MainGroup.alpha);
         }
 
         [Fact]
         public void ClosingRemovesListenersAndOpeningResets()
         {
-            using var p = new PanelBuilder();
-            p.ClickTab(2);
-            p.Press(ItemSortingType.Name);
+            using var builder = new PanelBuilder();
+            builder.ClickTab(2);
+            builder.Press(ItemSortingType.Name);
 
-            p.Panel.Close();
-            p.Next.onClick.Invoke();
+            builder.Panel.Close();
+            builder.Next.onClick.Invoke();
             Wheel(50);
-            Assert.Equal(2, p.Tab);
-            Assert.Equal(0f, p.Scroll.content.anchoredPosition.y);
+            Assert.Equal(2, builder.Tab);
+            Assert.Equal(0f, builder.Scroll.content.anchoredPosition.y);
 
-            p.Panel.Open();
-            Assert.Equal(_byName, p.Shown());
-            p.Next.onClick.Invoke();
-            Assert.Equal(1, p.Tab);
+            builder.Panel.Open();
+            Assert.Equal(_byName, builder.Shown());
+            builder.Next.onClick.Invoke();
+            Assert.Equal(1, builder.Tab);
         }
     }
 }
